@@ -73,8 +73,9 @@ namespace DbToEdefter.Tests
         public void toCSV_BasliksizSadeceSatirlar()
         {
             Cevapla(true, () => AppTools.toCSV(Defter(), "defter", false));
-            Assert.Equal("1;01/02/2015;\"Kira; \"\"Ocak\"\"\";1250.5", Satirlar("defter.csv")[0]);
-            Assert.Equal(2, Satirlar("defter.csv").Length);
+            var satirlar = Satirlar("defter.csv");
+            Assert.Equal(2, satirlar.Length);
+            Assert.Equal("1;01/02/2015;\"Kira; \"\"Ocak\"\"\";1250.5", satirlar[0]);
         }
 
         [Fact]
