@@ -92,7 +92,7 @@ namespace DbToEdefter
                             (CASE WHEN HT.MODULENR IN (2,3) THEN 'invoice' WHEN HT.MODULENR =5 THEN 'check' 
                                                                            WHEN HT.MODULENR IN (160,170) THEN 'other' ELSE '' END ) documentType,
                             HT.DOCDATE documentDate, 
-                            (CASE WHEN HT.MODULENR IN (2,3) THEN isnull((SELECT TOP(1) DOCODE FROM LG_##LFN##_##LFD##_INVOICE INV WHERE INV.ACCFICHEREF=HT.LOGICALREF),SUBSTRING(HT.GENEXP1,1, CHARINDEX(' ', HT.GENEXP1) - 1)) 
+                            (CASE WHEN HT.MODULENR IN (2,3) THEN isnull((SELECT TOP(1) DOCODE FROM LG_##LFN##_##LFD##_INVOICE INV WHERE INV.ACCFICHEREF=HT.LOGICALREF),SUBSTRING(HT.GENEXP1,1, CHARINDEX(' ', HT.GENEXP1 + ' ') - 1)) 
 	                        WHEN HT.MODULENR =5 THEN (SELECT TOP(1) ROLLNO FROM LG_##LFN##_##LFD##_CSROLL CHK WHERE CHK.ACCFICHEREF=HT.LOGICALREF)
                             WHEN HT.MODULENR IN (160,170) THEN HT.FICHENO 
                             ELSE '' END ) documentNumber,
@@ -143,7 +143,7 @@ namespace DbToEdefter
                       FROM [MUHASEBE_FISLERI] WHERE fis_iptal =0 AND fis_maliyil=##YY## AND fis_tarih BETWEEN CONVERT(DATETIME, '01/##AA##/##YY##', 103) AND  CONVERT(DATETIME, '##GS##/##AA##/##YY##', 103) 
                       ORDER BY fis_maliyil,fis_yevmiye_no, fis_tarih";
 
-        public static string zirveSorgu = @"SELECT (SELECT TOP(1) UT.Ozkod FROM fisbil UT WHERE UT.Refno= Refno) enteredBy,
+        public static string zirveSorgu = @"SELECT (SELECT TOP(1) UT.Ozkod FROM fisbil UT WHERE UT.Refno= yevmiye.Refno) enteredBy,
                          Fistar enteredDate, 
                          Fisno entryNumber,
                          Aciklama entryComment,
