@@ -60,25 +60,25 @@ namespace DbToEdefter
         }
 
         public static int decimalsayisi = RegOku("decimalSayisi").cInt32();
-        public static string RegOku(string h1)
+        public static string RegOku(string degerAdi)
         {
-            try { return Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("DbToeDefter").GetValue(h1).ToString(); }
+            try { return Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("DbToeDefter").GetValue(degerAdi).ToString(); }
             catch { return ""; }
         }
-        public static string RegOku(string h1, string h2)
+        public static string RegOku(string degerAdi, string altAnahtar)
         {
-            try { return Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("DbToeDefter").OpenSubKey(h2).GetValue(h1).ToString(); }
+            try { return Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("DbToeDefter").OpenSubKey(altAnahtar).GetValue(degerAdi).ToString(); }
             catch { return ""; }
         }
 
-        public static void RegYaz(string an1, string an2)
+        public static void RegYaz(string degerAdi, string deger)
         {
-            try { Registry.CurrentUser.CreateSubKey("Software").CreateSubKey("DbToeDefter").SetValue(an1, an2); }
+            try { Registry.CurrentUser.CreateSubKey("Software").CreateSubKey("DbToeDefter").SetValue(degerAdi, deger); }
             catch { }
         }
-        public static void RegYaz(string an1, string an2, string an3)
+        public static void RegYaz(string degerAdi, string deger, string altAnahtar)
         {
-            try { Registry.CurrentUser.CreateSubKey("Software").CreateSubKey("DbToeDefter").CreateSubKey(an3).SetValue(an1, an2); }
+            try { Registry.CurrentUser.CreateSubKey("Software").CreateSubKey("DbToeDefter").CreateSubKey(altAnahtar).SetValue(degerAdi, deger); }
             catch { }
         }
 
