@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using Microsoft.Win32;
@@ -14,8 +13,7 @@ namespace DbToEdefter
         public static void toCSV(DataTable sourceTable, string dosyaadi, bool includeHeaders = true)
         {
             SaveFileDialog sf = new SaveFileDialog(); sf.Filter = "Text Dosya | *.csv"; sf.DefaultExt = "csv"; sf.FileName = dosyaadi + ".csv";
-            DialogResult ds = sf.ShowDialog();
-            if (ds == DialogResult.OK)
+            if (sf.ShowDialog() == DialogResult.OK)
             {
                 using (var writer = new StreamWriter(sf.FileName))
                 {
@@ -24,11 +22,9 @@ namespace DbToEdefter
                         var headerValues = sourceTable.Columns.OfType<DataColumn>().Select(column => column.ColumnName);
                         writer.WriteLine(string.Join(";", headerValues));
                     }
-                    IEnumerable<String> items = null;
                     foreach (DataRow row in sourceTable.Rows)
                     {
-                        items = row.ItemArray.Select(o => QuoteValue(o.ToString()));
-                        writer.WriteLine(string.Join(";", items));
+                        writer.WriteLine(string.Join(";", row.ItemArray.Select(o => QuoteValue(o.ToString()))));
                     }
                     writer.Flush();
                 }
@@ -47,13 +43,12 @@ namespace DbToEdefter
                 if (format == "xlsx")
                 {
                     SaveFileDialog sf = new SaveFileDialog(); sf.Filter = "Excel Dosya | *.xlsx"; sf.DefaultExt = "xlsx"; sf.FileName = dosyaadi;
-                    DialogResult ds = sf.ShowDialog(); if (ds == DialogResult.OK) wb.SaveAs(sf.FileName);
+                    if (sf.ShowDialog() == DialogResult.OK) wb.SaveAs(sf.FileName);
                 }
                 else if (format == "csv")
                 {
                     SaveFileDialog sf = new SaveFileDialog(); sf.Filter = "Text Dosya | *.csv"; sf.DefaultExt = "csv"; sf.FileName = dosyaadi + ".csv";
-                    DialogResult ds = sf.ShowDialog();
-                    if (ds == DialogResult.OK)
+                    if (sf.ShowDialog() == DialogResult.OK)
                         File.WriteAllLines(sf.FileName, wb.Worksheet("eDefter").RowsUsed().Select(row => string.Join(";", row.Cells(1, row.LastCellUsed().Address.ColumnNumber).Select(cell => cell.GetValue<string>().Replace(" 00:00:00", "")))));
                 }
             }

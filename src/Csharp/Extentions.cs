@@ -102,7 +102,7 @@ namespace DbToEdefter
         {
             try
             {
-                if (deger != null) { var sString = Convert.ToString(deger); return sString.Replace(" ", ""); } else return "";
+                if (deger != null) return Convert.ToString(deger).Replace(" ", ""); else return "";
             }
             catch { return ""; }
         }
